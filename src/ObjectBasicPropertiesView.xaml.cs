@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Velnoza.Wpf.Localization;
+using Piigab.Wpf.Localization;
 
 namespace Modbus2MBusConfig
 {
@@ -102,7 +102,7 @@ namespace Modbus2MBusConfig
 
         // TCP accepts registers 0 to 65535; any other protocol accepts 1 to 65536, one higher at
         // both ends.
-        if (devProperties.Protocol == ModbusProtocol.TCP)
+        if (devProperties.ModbusProtocol == ModbusProtocol.TCP)
         {
           minVal = 0;
           maxVal = 65535;

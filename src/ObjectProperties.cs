@@ -231,8 +231,8 @@ namespace Modbus2MBusConfig
         private void DefaultRegister()
         {
             // The defaults equal the lower bounds the register setters pass for each protocol: 0
-            // for MBus and 1 for any other protocol.
-            if (((Owner.Parent.Parent as DeviceNode).Properties as DeviceProperties).Protocol == Protocol.MBus)
+            // for JBus and 1 for Modbus.
+            if (((Owner.Parent.Parent as DeviceNode).Properties as DeviceProperties).Protocol == Protocol.JBus)
             {
                 this.registerRead = 0;
                 this.registerWrite = 0;
@@ -480,9 +480,9 @@ namespace Modbus2MBusConfig
             set
             {
                 // The accepted bounds follow the grandparent device's protocol, 0 to 65535 for
-                // MBus and 1 to 65536 for Modbus. For any other protocol every value is ignored.
+                // JBus and 1 to 65536 for Modbus.
                 DeviceProperties props = ((Owner.Parent.Parent as DeviceNode).Properties as DeviceProperties);
-                if (props.Protocol == Protocol.MBus && Functions.WithinLimits(value, 0, 65535))
+                if (props.Protocol == Protocol.JBus && Functions.WithinLimits(value, 0, 65535))
                     registerRead = value;
                 else if (props.Protocol == Protocol.Modbus && Functions.WithinLimits(value, 1, 65536))
                     registerRead = value;
@@ -496,7 +496,7 @@ namespace Modbus2MBusConfig
             {
                 // Same protocol-dependent bounds as RegisterRead.
                 DeviceProperties props = ((Owner.Parent.Parent as DeviceNode).Properties as DeviceProperties);
-                if (props.Protocol == Protocol.MBus && Functions.WithinLimits(value, 0, 65535))
+                if (props.Protocol == Protocol.JBus && Functions.WithinLimits(value, 0, 65535))
                     registerWrite = value;
                 else if (props.Protocol == Protocol.Modbus && Functions.WithinLimits(value, 1, 65536))
                     registerWrite = value;

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
-using Velnoza.Wpf.Localization;
+using Piigab.Wpf.Localization;
 
 namespace Modbus2MBusConfig
 {
@@ -56,6 +56,20 @@ namespace Modbus2MBusConfig
     {
       // For example, a parent header "Meter" and this header "T1" give "Meter.T1".
       return $"{Parent.Header}.{Header}";
+    }
+
+    /// <summary>
+    /// Save the telegram as a Telegram element holding each object's element.
+    /// </summary>
+    /// <returns>Returns the Telegram element.</returns>
+    public override XElement Save()
+    {
+      XElement xml = new XElement("Telegram");
+      foreach (ObjectNode objectNode in Branches)
+      {
+        xml.Add(objectNode.Save());
+      }
+      return xml;
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Velnoza.Wpf.Localization;
+using Piigab.Wpf.Localization;
 
 namespace Modbus2MBusConfig
 {
