@@ -568,7 +568,7 @@ namespace Modbus2MBusConfig
         }
 
         /// <summary>
-        /// Turns the clicked target into the real parent before pasting. A channel target is
+        /// Turns the clicked target into the real parent before pasting. A full channel is
         /// refused with a message. A copied device dropped on a device goes to that device's
         /// channel, among its siblings. For objects, a device target means its telegram and an
         /// object target means that object's telegram. Example: a copied object dropped on object O
@@ -576,7 +576,7 @@ namespace Modbus2MBusConfig
         /// </summary>
         private void PasteBranch(BranchNode parent)
         {
-            if (parent is ChannelNode)
+            if (parent is ChannelNode && !parent.AllowNewNode())
             {
                 MessageBox.Show(ResourceLanguageHandler.getValue(2250),
                      "",
