@@ -29,6 +29,15 @@ namespace Modbus2MBusConfig
                 Branches.Add(new DeviceNode(device, this, parameters));
         }
 
+        /// <summary>
+        /// Each device's id is its position and DeviceId takes 0 to 255, so a channel holds at most
+        /// 256 devices.
+        /// </summary>
+        public override bool AllowNewNode()
+        {
+            return Branches.Count < 256;
+        }
+
         public override XElement Save()
         {
             XElement xml = new XElement("Channel");

@@ -189,7 +189,7 @@ namespace Modbus2MBusConfig
             try
             {
                 int value = int.Parse(XML.Attribute("Medium").Value, NumberStyles.HexNumber);
-                return (HexStringPair)LookUpValue<HexStringPair>(value, mediums, defaultMedium).ToString();
+                return LookUpValue<HexStringPair>(value, mediums, defaultMedium);
             }
             catch { return defaultMedium; }
         }

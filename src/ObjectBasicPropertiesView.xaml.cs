@@ -100,9 +100,8 @@ namespace Modbus2MBusConfig
         UInt64 minVal = 0;
         UInt64 maxVal = 0;
 
-        // TCP accepts registers 0 to 65535; any other protocol accepts 1 to 65536, one higher at
-        // both ends.
-        if (devProperties.ModbusProtocol == ModbusProtocol.TCP)
+        // JBus accepts registers 0 to 65535; Modbus accepts 1 to 65536, one higher at both ends.
+        if (devProperties.Protocol == Protocol.JBus)
         {
           minVal = 0;
           maxVal = 65535;

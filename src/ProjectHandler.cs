@@ -423,6 +423,7 @@ namespace Modbus2MBusConfig
             parent.Branches.Add(newNode);
             summeryView.Update(project.Root);
             mainWindow.NotifyProjectUnsaved();
+            project.Saved = false;
             NodeCreated(parent);
             SortObjectIDs(parent);
         }
@@ -455,7 +456,7 @@ namespace Modbus2MBusConfig
             else if (parent is TelegramNode)
             {
                 MessageBox.Show(ResourceLanguageHandler.getValue(2251),
-                     ResourceLanguageHandler.getValue(406).Replace("_", ""),
+                     ResourceLanguageHandler.getValue(403).Replace("_", ""),
                      MessageBoxButton.OK, MessageBoxImage.Asterisk, MessageBoxResult.OK);
 
                 mainWindow.ShowStatusMessage(ResourceLanguageHandler.getValue(2251));
@@ -800,7 +801,7 @@ namespace Modbus2MBusConfig
         {
             // The source parent is read before anything moves. An object moved into another
             // telegram gets a new Parent, yet its original telegram still has to be renumbered and
-            // its list refreshed.
+            // its list refreshed; the telegram it now sits in is renumbered as well.
             BranchNode sourceParent = source.Parent as BranchNode;
             var targetParent = target.Parent;
 
@@ -820,6 +821,7 @@ namespace Modbus2MBusConfig
             {
                 MoveObjectNode(source as ObjectNode, target);
                 ReorderObjectIds(sourceParent as TelegramNode);
+                ReorderObjectIds(source.Parent as TelegramNode);
                 ReAssignListView(listViewDevice, sourceParent);
                 NodeMoved(source);
             }
@@ -874,6 +876,7 @@ namespace Modbus2MBusConfig
             int indexTarget = sourceParent.Branches.IndexOf(target);
             sourceParent.Branches.Move(indexSource, indexTarget);
             mainWindow.NotifyProjectUnsaved();
+            project.Saved = false;
         }
 
         /// <summary>
@@ -932,6 +935,7 @@ namespace Modbus2MBusConfig
             listView.Reset();
             (source.Parent as BranchNode).Branches.Remove(source);
             mainWindow.NotifyProjectUnsaved();
+            project.Saved = false;
         }
 
         /// <summary>
