@@ -11,9 +11,7 @@ namespace Modbus2MBusConfig.Tests
 
         static SettingsTests()
         {
-            // Mono has no PresentationFramework; this assembly holds the MessageBox stand-in.
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
-                e.Name.StartsWith("PresentationFramework,") ? typeof(SettingsTests).Assembly : null;
+            WpfStandIns.Use();
         }
 
         public void Dispose()
