@@ -573,7 +573,8 @@ namespace Modbus2MBusConfig
         /// refused with a message. A copied device dropped on a device goes to that device's
         /// channel, among its siblings. For objects, a device target means its telegram and an
         /// object target means that object's telegram. Example: a copied object dropped on object O
-        /// of telegram T gives Project.Paste(T), and T's IDs are then renumbered.
+        /// of telegram T gives Project.Paste(T), and T's IDs are then renumbered. A cut object's
+        /// old telegram, when it is not T, is renumbered as well; a copy leaves its telegram as it was.
         /// </summary>
         private void PasteBranch(BranchNode parent)
         {
@@ -619,6 +620,10 @@ namespace Modbus2MBusConfig
             project.Saved = false;
 
             SortObjectIDs(parent);
+            // After a cut the object is no longer among its old telegram's branches.
+            TelegramNode oldTelegram = project.CopiedNode?.Parent as TelegramNode;
+            if (oldTelegram != null && oldTelegram != parent && !oldTelegram.Branches.Contains(project.CopiedNode as BranchNode))
+                ReorderObjectIds(oldTelegram);
         }
 
         /// <summary>

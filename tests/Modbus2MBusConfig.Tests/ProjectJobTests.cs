@@ -167,13 +167,14 @@ namespace Modbus2MBusConfig.Tests
             handler.CopyNode(moved);
             handler.PasteNode(second);
             handler.PasteNode(Channel);
-            handler.CutNode(moved);
+            handler.CutNode(first.TelegramNode.Branches[0]);
             handler.PasteNode(second.TelegramNode.Branches[0]);
 
             Assert.Equal(new[] { "Device_1", "Device_2", "Device_1_3", "Device_1_4" }, Headers(Channel));
             Assert.Equal(new[] { "Object_1", "Object_2" }, Headers(((DeviceNode)Channel.Branches[3]).TelegramNode));
-            Assert.Equal(new[] { "Object_1" }, Headers(first.TelegramNode));
-            Assert.Equal(new[] { "Object_2_1", "Object_2_2" }, Headers(second.TelegramNode));
+            Assert.Equal(new[] { "Object_2" }, Headers(first.TelegramNode));
+            Assert.Equal(new[] { 1 }, Ids(first));
+            Assert.Equal(new[] { "Object_2_1", "Object_1_2" }, Headers(second.TelegramNode));
             Assert.Equal(new[] { 1, 2 }, Ids(second));
         }
 
