@@ -87,14 +87,15 @@ namespace Modbus2MBusConfig
             BaseNode pNode = this.parent;
             // Walks up to the first ancestor of exactly the given type (GetType equality, so
             // subclasses do not match), and that ancestor's header becomes the first part. With T
-            // in Tg under device D1, asking for the device type gives "D1.Tg.T".
+            // in Tg under device D1, asking for the device type gives "D1.Tg.T". With no such
+            // ancestor, the headers up to the top are returned.
             while (pNode != null && pNode.GetType() != parent)
             {
                 headername = String.Format("{0}.{1}", pNode.header, headername);
                 pNode = pNode.parent;
             }
 
-            return String.Format("{0}.{1}", pNode.header, headername);
+            return pNode == null ? headername : String.Format("{0}.{1}", pNode.header, headername);
         }
 
         /// <summary>

@@ -36,12 +36,13 @@ namespace Modbus2MBusConfig
         {
             List<XAttribute> attributes = new List<XAttribute>();
             // Uses reflection to write every public property of the settings object as an
-            // attribute of the same name; Properties must be set first.
+            // attribute of the same name, a null value as an empty one; Properties must be set
+            // first.
             foreach (PropertyInfo p in properties.GetType().GetProperties())
             {
                 string name = p.Name;
                 object value = p.GetValue(properties, null);
-                XAttribute attribute = new XAttribute(name, value);
+                XAttribute attribute = new XAttribute(name, value ?? "");
                 attributes.Add(attribute);
             }
             return attributes.ToArray();

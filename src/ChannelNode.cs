@@ -1,7 +1,7 @@
 /*
  * Tree node for the one channel under the root; its children are the devices. It saves itself as a
  * Channel element holding each device's own output, after stamping each device's id with its
- * position, since a loaded device does not read its id back.
+ * position.
  */
 using Modbus2MBusConfig.Misc;
 using Piigab.Wpf.Localization;

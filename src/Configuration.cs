@@ -43,13 +43,14 @@ namespace Modbus2MBusConfig
         #region Constructors
         public Configuration(FileInfo configurationFile)
         {
-            // A missing or zero-length file falls back to defaults after a message box, and File
-            // is then left unset.
+            // A missing or zero-length file falls back to defaults after a message box; File is
+            // still kept, so Save writes the settings into it.
             bool isInvalid = !System.IO.File.Exists(configurationFile.FullName) || configurationFile.Length == 0;
             if (isInvalid)
             {
                 MessageBox.Show("Invalid configuraiton file. Will use default configuration.", "Invalid configuration file.", 
                     MessageBoxButton.OK, MessageBoxImage.Error, MessageBoxResult.OK);
+                File = configurationFile;
                 DefaultSettings();
                 Parameters = new ConfigurationParameters();
                 return;

@@ -170,11 +170,11 @@ namespace Modbus2MBusConfig
     /// </summary>
     private void PropertyChanged()
     {
-      // Blank fields keep their stored value; all three fields are written each time, so one
-      // commit also applies edits waiting in the others.
+      // Blank fields, and address fields that do not parse, keep their stored value; all three
+      // fields are written each time, so one commit also applies edits waiting in the others.
       properties.Name = string.IsNullOrWhiteSpace(txtName.Text) ? properties.Name : txtName.Text;
-      properties.SlaveAddress = string.IsNullOrWhiteSpace(txtSlaveAddress.Text) ? properties.SlaveAddress : Byte.Parse(txtSlaveAddress.Text);
-      properties.PrimaryAddress = string.IsNullOrWhiteSpace(txtPrimaryAddress.Text) ? properties.PrimaryAddress : Byte.Parse(txtPrimaryAddress.Text);
+      properties.SlaveAddress = Byte.TryParse(txtSlaveAddress.Text, out byte slaveAddress) ? slaveAddress : properties.SlaveAddress;
+      properties.PrimaryAddress = Byte.TryParse(txtPrimaryAddress.Text, out byte primaryAddress) ? primaryAddress : properties.PrimaryAddress;
       // The handler receives the owning node, not the properties object.
       projectHandler.BasicPropertyChanged(properties.Owner);
     }

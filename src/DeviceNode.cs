@@ -130,10 +130,11 @@ namespace Modbus2MBusConfig
                             break;
                     }
                     
-                    // Only the object's first two registers are tested after marking, and an
-                    // object is warned only when an earlier object already claimed them. Example:
-                    // a UINT32 at 100 marks 100 and 101; an INT16 later at 101 raises slot 101 to
-                    // 2 and gets the warning, while the UINT32 gets none.
+                    // The object's first two registers are tested after marking, and a 48- or
+                    // 64-bit object's further ones below; an object is warned only when an earlier
+                    // object already claimed them. Example: a UINT32 at 100 marks 100 and 101; an
+                    // INT16 later at 101 raises slot 101 to 2 and gets the warning, while the
+                    // UINT32 gets none.
                     if (array[properties.RegisterRead] > 1)
                     {
                         InvalidProperty invalidproperty = new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608));
@@ -153,6 +154,11 @@ namespace Modbus2MBusConfig
                     bool isInt32 = (properties.ModbusDT == ModbusDataTypes.INT32 || properties.ModbusDT == ModbusDataTypes.UINT32 || properties.ModbusDT == ModbusDataTypes.MOD32 || properties.ModbusDT == ModbusDataTypes.FLOAT);
                     bool isInt48 = (properties.ModbusDT == ModbusDataTypes.INT48 || properties.ModbusDT == ModbusDataTypes.UINT48 || properties.ModbusDT == ModbusDataTypes.MOD48);
                     bool isInt64 = (properties.ModbusDT == ModbusDataTypes.INT64 || properties.ModbusDT == ModbusDataTypes.UINT64 || properties.ModbusDT == ModbusDataTypes.MOD64);
+                    // A 48- or 64-bit object's further registers are tested like its first two.
+                    if ((isInt48 || isInt64) && array[properties.RegisterRead + 2] > 1)
+                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
+                    if (isInt64 && array[properties.RegisterRead + 3] > 1)
+                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     if (isInt32)
                     {
                         // Check limits

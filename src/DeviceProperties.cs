@@ -159,6 +159,7 @@ namespace Modbus2MBusConfig
         public DeviceProperties(XElement xml, BaseNode owner, ConfigurationParameters parameters) : base(xml, owner)
         {
             Parameters = parameters;
+            deviceId = InitHexProperty<byte>("DeviceId", 0);
             Name = InitProperty<string>("Name", owner.Header);
             primaryAddress = InitProperty<byte>("PrimaryAddress", 0);
             idNumber = InitProperty<string>("IdNumber", "00000000");

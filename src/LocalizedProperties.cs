@@ -2,7 +2,7 @@
  * Base for settings objects whose properties appear under localized labels. It answers the type
  * descriptor queries itself and delegates most of them to the default reflection-based
  * description. It replaces each property descriptor with a LocalizedPropertyDescriptor. The
- * replacement collection is built once per instance and cached.
+ * unfiltered replacement collection is built once per instance and cached.
  */
 using System;
 using System.ComponentModel;
@@ -13,8 +13,8 @@ namespace Modbus2MBusConfig
     {
         #region Members
         /// <summary>
-        /// Cache of wrapped descriptors shared by both GetProperties overloads; it stays null until
-        /// first requested.
+        /// Cache of the unfiltered overload's wrapped descriptors; it stays null until first
+        /// requested.
         /// </summary>
         PropertyDescriptorCollection collection;
         #endregion Members
@@ -94,19 +94,16 @@ namespace Modbus2MBusConfig
 
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            // Only the first call builds the cache, so the attribute filter of that first call
-            // applies to every later call, whichever overload or attributes they use.
-            if (collection == null)
-            {
-                PropertyDescriptorCollection originalCollection = TypeDescriptor.GetProperties(this, attributes, true);
-                // Passing null creates an empty collection that still accepts Add.
-                collection = new PropertyDescriptorCollection(null);
+            // Built for each call with its own attribute filter and kept out of the cache, which
+            // holds the unfiltered set.
+            PropertyDescriptorCollection originalCollection = TypeDescriptor.GetProperties(this, attributes, true);
+            // Passing null creates an empty collection that still accepts Add.
+            PropertyDescriptorCollection filtered = new PropertyDescriptorCollection(null);
 
-                foreach (PropertyDescriptor descriptor in originalCollection)
-                    collection.Add(new LocalizedPropertyDescriptor(descriptor));
-            }
+            foreach (PropertyDescriptor descriptor in originalCollection)
+                filtered.Add(new LocalizedPropertyDescriptor(descriptor));
 
-            return collection;
+            return filtered;
         }
         #endregion //GetProperties - 1
 
@@ -116,8 +113,8 @@ namespace Modbus2MBusConfig
         {
             if (collection == null)
             {
-                // Same build as the filtered overload but without an attribute filter, so
-                // whichever overload runs first decides the cached set.
+                // Same build as the filtered overload but without an attribute filter; only
+                // this overload fills the cache.
                 PropertyDescriptorCollection originalCollection = TypeDescriptor.GetProperties(this, true);
                 collection = new PropertyDescriptorCollection(null);
 

@@ -229,14 +229,14 @@ namespace Modbus2MBusConfig
             menuLoadObject.IsEnabled = node is TelegramNode || node is DeviceNode;
 
             // Only devices and objects can be reordered; EnableMoveButtons then narrows this by
-            // position, so it must run last.
+            // position, before the toolbar buttons copy the menu items.
             menuMoveUp.IsEnabled = node is DeviceNode || node is ObjectNode;
             menuMoveDown.IsEnabled = node is DeviceNode || node is ObjectNode;
 
-            btnMoveUp.IsEnabled = menuMoveUp.IsEnabled;
-            btnMoveDown.IsEnabled = menuMoveUp.IsEnabled;
-
             EnableMoveButtons();
+
+            btnMoveUp.IsEnabled = menuMoveUp.IsEnabled;
+            btnMoveDown.IsEnabled = menuMoveDown.IsEnabled;
         }
 
         /// <summary>
@@ -809,7 +809,8 @@ namespace Modbus2MBusConfig
         private MessageBoxResult SaveOpenedProject()
         {
             // Returns None when no open project has unsaved changes, so callers stop only on
-            // Cancel; No discards the changes and Yes saves them first.
+            // Cancel; No discards the changes and Yes saves them first. A Yes whose save is
+            // cancelled or fails gives Cancel, so the changes stay.
             MessageBoxResult result = MessageBoxResult.None;
             if (projectHandler.ProjectOpenAndNotSaved())
             {
@@ -818,6 +819,8 @@ namespace Modbus2MBusConfig
                 if (result == MessageBoxResult.Yes)
                 {
                     SaveProject();
+                    if (projectHandler.ProjectOpenAndNotSaved())
+                        result = MessageBoxResult.Cancel;
                 }
             }
             return result;

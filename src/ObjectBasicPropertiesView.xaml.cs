@@ -173,12 +173,12 @@ namespace Modbus2MBusConfig
     /// </summary>
     private void PropertyChanged()
     {
-      // Blank or whitespace fields keep their stored value; all fields are written back together,
-      // so a commit from one field also applies edits waiting in the others before the owner node
-      // is handed to the handler.
+      // Blank or whitespace fields, and number fields that do not parse, keep their stored value;
+      // all fields are written back together, so a commit from one field also applies edits
+      // waiting in the others before the owner node is handed to the handler.
       properties.Name = string.IsNullOrWhiteSpace(txtName.Text) ? properties.Name : txtName.Text;
-      properties.ObjectId = string.IsNullOrWhiteSpace(txtObjectID.Text) ? properties.ObjectId : Byte.Parse(txtObjectID.Text);
-      properties.RegisterRead = string.IsNullOrWhiteSpace(txtModbusRegister.Text) ? properties.RegisterRead : UInt32.Parse(txtModbusRegister.Text);
+      properties.ObjectId = Byte.TryParse(txtObjectID.Text, out byte objectId) ? objectId : properties.ObjectId;
+      properties.RegisterRead = UInt32.TryParse(txtModbusRegister.Text, out uint registerRead) ? registerRead : properties.RegisterRead;
       properties.ModbusDT = (ModbusDataTypes)cmbModbusDataType.SelectedItem;
       projectHandler.BasicPropertyChanged(properties.Owner);
     }

@@ -19,14 +19,14 @@ namespace Modbus2MBusConfig
     {
         /// <summary>
         /// Shared VIF tables, indexed by the hex code read from a file; a table that is left unset
-        /// makes every loaded VIB fall back to defaultVIF.
+        /// makes every loaded VIB of its kind fall back to that kind's default pair.
         /// </summary>
         private static HexStringPair[] vifs;
         private static HexStringPair[] vifFBs;
         private static HexStringPair[] vifFDs;
         /// <summary>
-        /// Each VIB kind has its own default pair, but LookUpVIB falls back to defaultVIF for all
-        /// three tables.
+        /// Each VIB kind has its own default pair, which LookUpVIB falls back to for that kind's
+        /// table.
         /// </summary>
         private HexStringPair defaultVIF = new HexStringPair("00", "Energy (Wh*0.001)");
         private HexStringPair defaultVIF_FB = new HexStringPair("00", "Energy (MWh*0.1)");
@@ -81,6 +81,7 @@ namespace Modbus2MBusConfig
             : base(xml, owner)
         {
             this.objectId = InitProperty<byte>("ObjectId", 0);
+            this.deviceId = InitHexProperty<ushort>("DeviceId", 0);
             // Assigning through Name also copies the loaded name into the owner's header, and a
             // missing attribute keeps the current header.
             Name = InitProperty<string>("Name", owner.Header);
@@ -163,20 +164,20 @@ namespace Modbus2MBusConfig
                 {
                     this.vibSelection = VIB.VIF_FB;
                     vib.Value = vib.Value.Replace("FB", "");
-                    VIF = LookUpVIB(vib, ObjectProperties.VifFBs).ToString();
+                    VIF = LookUpVIB(vib, ObjectProperties.VifFBs, defaultVIF_FB).ToString();
                 }
                 else if (vib.Value.Contains("FD"))
                 {
                     this.vibSelection = VIB.VIF_FD;
                     vib.Value = vib.Value.Replace("FD", "");
-                    VIF = LookUpVIB(vib, ObjectProperties.VifFDs).ToString();
+                    VIF = LookUpVIB(vib, ObjectProperties.VifFDs, defaultVIF_FD).ToString();
                 }
                 else
                 {
                     this.vibSelection = VIB.VIF;
                     // vibSelection is set before VIF in every branch because the VIF setter stores
                     // into the slot of the current kind.
-                    VIF = LookUpVIB(vib, ObjectProperties.VIFs).ToString();
+                    VIF = LookUpVIB(vib, ObjectProperties.VIFs, defaultVIF).ToString();
                 }
             }
             catch
@@ -186,18 +187,18 @@ namespace Modbus2MBusConfig
                 ;
             }
         }
-        private HexStringPair LookUpVIB(XAttribute vib, Object[] array)
+        private HexStringPair LookUpVIB(XAttribute vib, Object[] array, HexStringPair defaultValue)
         {
             try
             {
-                // A code that does not parse as hex, or that lies outside the table, yields
-                // defaultVIF whichever table was passed.
+                // A code that does not parse as hex, or that lies outside the table, yields the
+                // default pair that the caller passes for the table's kind.
                 int index = int.Parse(vib.Value, System.Globalization.NumberStyles.HexNumber);
-                return LookUpValue<HexStringPair>(index, array, defaultVIF);
+                return LookUpValue<HexStringPair>(index, array, defaultValue);
             }
             catch
             {
-                return defaultVIF;
+                return defaultValue;
             }
 
         }

@@ -2,9 +2,9 @@
  * Holds one project's node tree, its XML file and title, and a clipboard used by copy, cut and
  * paste. Copy turns a branch into XML at once, so a later paste builds a new node from that
  * snapshot instead of reusing the original object. Cut only sets a flag, and the copied node is
- * removed from its parent on the next paste. Add and paste pick the real parent from the target's
- * type, so objects end up in a device's telegram node. Save writes the root's first branch to the
- * current file and marks the project saved.
+ * removed from its parent on the next paste that places the copy. Add and paste pick the real
+ * parent from the target's type, so objects end up in a device's telegram node. Save writes the
+ * root's first branch to the current file and marks the project saved.
  */
 using System.Xml.Linq;
 using System.Linq;
@@ -29,8 +29,8 @@ namespace Modbus2MBusConfig
         /// </summary>
         private XElement copiedXml;
         /// <summary>
-        /// Set by Cut and cleared by the next paste; while it is set, a paste also removes
-        /// copiedNode from its old parent.
+        /// Set by Cut and cleared by the next paste that places the copy; while it is set, such a
+        /// paste also removes copiedNode from its old parent.
         /// </summary>
         private bool isNodeCutOut;
         private bool severalNodesSelected;
@@ -138,8 +138,9 @@ namespace Modbus2MBusConfig
 
             // The original is removed after the copy is added. If device A is cut and pasted into
             // channel B, a new device built from A's XML is added to B, and then A is removed from
-            // its old channel.
-            if (this.isNodeCutOut)  // Cut node earlier, NOW we have a parent node to paste it to 
+            // its old channel. A target that PasteAtBranchNode adds nothing to keeps the cut
+            // pending, so the original stays.
+            if (this.isNodeCutOut && (parent is ChannelNode || parent is DeviceNode || parent is TelegramNode))  // Cut node earlier, NOW we have a parent node to paste it to 
             {
                 RemoveCutOutNode();
                 this.isNodeCutOut = false;

@@ -739,7 +739,7 @@ namespace Modbus2MBusConfig
             }
             else if (node is TelegramNode)
             {
-                ChannelNode chNode = node.Parent as ChannelNode;
+                ChannelNode chNode = node.Parent.Parent as ChannelNode;
                 RemoveNodeRePopulateList(node.Parent as BranchNode, listViewChannel, chNode);
             }
             else if (node is ObjectNode)

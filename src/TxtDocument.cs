@@ -29,8 +29,9 @@ namespace Modbus2MBusConfig
         public void Create()
         {
             // File.AppendText creates the file if it is absent and otherwise writes after its
-            // existing content, which stays in place; the writer is closed after the last device.
-            StreamWriter sw = File.AppendText(filePath.FullName);
+            // existing content, which stays in place; the writer is closed after the last device,
+            // or by the using declaration when printing a device throws.
+            using StreamWriter sw = File.AppendText(filePath.FullName);
 
             foreach (DeviceNode device in content.Branches)
             {

@@ -1,6 +1,7 @@
 /*
  * What ProjectHandler needs to run here as MainWindow joins it: the two WPF stand-ins handed to the
- * runtime, a main window that records what the handler tells it, and views that do nothing.
+ * runtime, a main window that records what the handler tells it, and views that keep only what
+ * they were last given to show.
  */
 using System;
 using System.Collections.Generic;
@@ -60,9 +61,11 @@ namespace Modbus2MBusConfig.Tests
 
     internal class QuietView : IGUIView
     {
+        public object Shown { get; private set; }
+
         public void Init() { }
-        public void Reset() { }
-        public void Update(object obj = null) { }
+        public void Reset() { Shown = null; }
+        public void Update(object obj = null) { Shown = obj; }
         public void Reload() { }
         public void Default() { }
         public void Unselect() { }

@@ -16,6 +16,7 @@ namespace Modbus2MBusConfig.Tests
         private readonly DirectoryInfo folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
         private readonly ProjectHandler handler = new ProjectHandler();
         private readonly RecordingMainWindow window;
+        private readonly QuietView channelList = new QuietView();
 
         static ProjectJobTests()
         {
@@ -34,7 +35,7 @@ namespace Modbus2MBusConfig.Tests
             ObjectProperties.VIFs = ini.ReadSection("VIF");
             ObjectProperties.VifFBs = ini.ReadSection("VIFE_FB");
             ObjectProperties.VifFDs = ini.ReadSection("VIFE_FD");
-            handler.SetGuiViews(window, new QuietView(), new QuietView(), new QuietView(), new QuietView(),
+            handler.SetGuiViews(window, new QuietView(), channelList, new QuietView(), new QuietView(),
                 new QuietView(), new QuietView(), new QuietView(), new QuietView());
             MessageBox.Text = null;
             MessageBox.Caption = null;
@@ -148,6 +149,11 @@ namespace Modbus2MBusConfig.Tests
             Assert.Equal(2u, openedObject.RegisterWrite);
             Assert.Equal(ModbusDataTypes.FLOAT, openedObject.ModbusDT);
             Assert.Equal(MBusDataTypes.REAL32, openedObject.MBusDT);
+            FileInfo alone = Temp("alone.xml");
+            handler.SaveNodeIndividually(((DeviceNode)Channel.Branches[1]).TelegramNode.Branches.Single(), alone);
+            Assert.Equal("01", XDocument.Load(alone.FullName).Root.Attribute("DeviceId").Value);
+            handler.SaveNodeIndividually(Channel.Branches[1], alone);
+            Assert.Equal("01", XDocument.Load(alone.FullName).Root.Attribute("DeviceId").Value);
             Assert.Equal("project.xml", handler.Project.Title);
             Assert.False(handler.ProjectOpenAndNotSaved());
             Assert.False(window.TitleSaysUnsaved);
@@ -176,6 +182,10 @@ namespace Modbus2MBusConfig.Tests
             Assert.Equal(new[] { 1 }, Ids(first));
             Assert.Equal(new[] { "Object_2_1", "Object_1_2" }, Headers(second.TelegramNode));
             Assert.Equal(new[] { 1, 2 }, Ids(second));
+            // The model pastes nothing on an object, so a cut object stays where it is.
+            handler.CutNode(second.TelegramNode.Branches[0]);
+            ((Project)handler.Project).Paste(second.TelegramNode.Branches[1]);
+            Assert.Equal(2, second.TelegramNode.Branches.Count);
         }
 
         [Fact]
@@ -217,6 +227,10 @@ namespace Modbus2MBusConfig.Tests
             Assert.Equal(new[] { "Device_1" }, Headers(Channel));
             Assert.Equal(new[] { "Object_2", "Object_3" }, Headers(first.TelegramNode));
             Assert.Equal(new[] { 1, 2 }, Ids(first));
+            // Removing a telegram removes its device and shows the channel's list again.
+            handler.RemoveNode(first.TelegramNode);
+            Assert.Empty(Channel.Branches);
+            Assert.Same(Channel, channelList.Shown);
         }
 
         [Fact]

@@ -47,14 +47,15 @@ namespace Modbus2MBusConfig.Tests
         }
 
         [Fact]
-        public void MissingOrEmptyFileGivesTheDefaults()
+        public void MissingOrEmptyFileGivesTheDefaultsAndTakesTheSettingsSaved()
         {
             Configuration configuration = new Configuration(file);
 
-            Assert.Null(configuration.File);
             Assert.Equal("English (English)", configuration.LastLanguage);
             Assert.Equal(new Size(1500, 600), configuration.ApplicationSize);
             Assert.Equal(65535u, configuration.Parameters.MaxPortNumber);
+            configuration.Save("Svenska (Swedish)", new Size(800, 400));
+            Assert.Equal("Svenska (Swedish)", new Configuration(new FileInfo(file.FullName)).LastLanguage);
         }
 
         [Fact]
