@@ -41,7 +41,7 @@ namespace Modbus2MBusConfig
         private FileInfoView fileInfoView;
         private SummeryView summeryView;
 
-        private DevcieBasicPropertiesView basicPropertyViewDevice;
+        private DeviceBasicPropertiesView basicPropertyViewDevice;
         private ObjectBasicPropertiesView basicPropertyViewObject;
 
         private Conflicts conflictsWindow;
@@ -527,7 +527,7 @@ namespace Modbus2MBusConfig
             this.Height = applicationSize.Height;
 
             // Device menu item properties
-            basicPropertyViewDevice = new DevcieBasicPropertiesView(projectHandler);
+            basicPropertyViewDevice = new DeviceBasicPropertiesView(projectHandler);
 
             // Properties menu item properties
             basicPropertyViewObject = new ObjectBasicPropertiesView(projectHandler);

@@ -15,7 +15,7 @@ namespace Modbus2MBusConfig
   /// <summary>
   /// A specialized view to control the basic properties of a device.
   /// </summary>
-  public partial class DevcieBasicPropertiesView : UserControl, IGUIView
+  public partial class DeviceBasicPropertiesView : UserControl, IGUIView
   {
     /// <summary>
     /// Reference to the assigned document handler.
@@ -31,7 +31,7 @@ namespace Modbus2MBusConfig
     /// Construct the device basic properties view at a given document handler reference.
     /// </summary>
     /// <param name="projectHandler">The given document handler to reference.</param>
-    public DevcieBasicPropertiesView(ProjectHandler projectHandler)
+    public DeviceBasicPropertiesView(ProjectHandler projectHandler)
     {
       InitializeComponent();
       this.projectHandler = projectHandler;
