@@ -39,7 +39,7 @@ namespace Modbus2MBusConfig
         private ListViewDevice listViewDevice;
         private PropertiesView propertiesView;
         private FileInfoView fileInfoView;
-        private SummeryView summeryView;
+        private SummaryView summaryView;
 
         private DeviceBasicPropertiesView basicPropertyViewDevice;
         private ObjectBasicPropertiesView basicPropertyViewObject;
@@ -546,20 +546,20 @@ namespace Modbus2MBusConfig
             fileInfoView = new FileInfoView();
             ccFileInfoView.Content = fileInfoView;
 
-            // Summery info view
-            summeryView = new SummeryView();
-            ccSummeryView.Content = summeryView;
+            // Summary info view
+            summaryView = new SummaryView();
+            ccSummaryView.Content = summaryView;
 
             // Add handlers
             projectHandler.SetGuiViews(this, treeView, listViewChannel, listViewDevice, propertiesView, basicPropertyViewDevice,
-                basicPropertyViewObject, fileInfoView, summeryView);
+                basicPropertyViewObject, fileInfoView, summaryView);
 
             views.Add(treeView);
             views.Add(listViewChannel);
             views.Add(listViewDevice);
             views.Add(propertiesView);
             views.Add(fileInfoView);
-            views.Add(summeryView);
+            views.Add(summaryView);
 
             views.Add(basicPropertyViewDevice);
             views.Add(basicPropertyViewObject);

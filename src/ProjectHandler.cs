@@ -44,7 +44,7 @@ namespace Modbus2MBusConfig
         private IGUIView basicPropertyViewDevice;
         private IGUIView basicPropertyViewObject;
         private IGUIView fileInfoView;
-        private IGUIView summeryView;
+        private IGUIView summaryView;
 
         /// <summary>
         /// constructor
@@ -64,7 +64,7 @@ namespace Modbus2MBusConfig
                                 IGUIView basicPropertyViewDevice,
                                 IGUIView basicPropertyViewObject,
                                 IGUIView fileInfoView,
-                                IGUIView summeryView)
+                                IGUIView summaryView)
         {
             this.mainWindow = mainWindow;
             this.treeView = treeView;
@@ -74,7 +74,7 @@ namespace Modbus2MBusConfig
             this.basicPropertyViewDevice = basicPropertyViewDevice;
             this.basicPropertyViewObject = basicPropertyViewObject;
             this.fileInfoView = fileInfoView;
-            this.summeryView = summeryView;
+            this.summaryView = summaryView;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace Modbus2MBusConfig
             mainWindow.ResetGUI();
             treeView.Update(project.Root.Branches);
             fileInfoView.Update(project.XmlFile);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             mainWindow.NotifyProjectSaved();
             // Unlike ProjectOpened, a new project also puts the file-info view back to its default
             // and enables the node buttons for the project's channel node.
@@ -108,7 +108,7 @@ namespace Modbus2MBusConfig
             mainWindow.ResetGUI();
             treeView.Update(project.Root.Branches);
             fileInfoView.Update(project.XmlFile);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             mainWindow.NotifyProjectSaved();
 
             mainWindow.EnableSaveButtons();
@@ -373,7 +373,7 @@ namespace Modbus2MBusConfig
             // Project.Add builds the child. The summary then shows the new count, and the project
             // is flagged unsaved both in the window and in project.Saved.
             project.Add(parent);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             mainWindow.NotifyProjectUnsaved();
             project.Saved = false;
             NodeCreated(parent);
@@ -421,7 +421,7 @@ namespace Modbus2MBusConfig
             // (LoadNodeIndividually) and is appended to parent.Branches directly. SortObjectIDs
             // then renumbers the telegram's objects when the parent is below channel level.
             parent.Branches.Add(newNode);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             mainWindow.NotifyProjectUnsaved();
             project.Saved = false;
             NodeCreated(parent);
@@ -615,7 +615,7 @@ namespace Modbus2MBusConfig
             // SortObjectIDs renumbers the telegram and refreshes the device list; for a channel it
             // does nothing.
             project.Paste(parent);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             mainWindow.NotifyProjectUnsaved();
             project.Saved = false;
 
@@ -765,7 +765,7 @@ namespace Modbus2MBusConfig
             // the removed node.
             project.Remove(node);
             ReAssignListView(list, parent);
-            summeryView.Update(project.Root);
+            summaryView.Update(project.Root);
             propertiesView.Reset();
             mainWindow.ClearBasicPropertyViewConent();
             mainWindow.NotifyProjectUnsaved();

@@ -9,11 +9,11 @@ using System.Windows.Controls;
 namespace Modbus2MBusConfig
 {
     /// <summary>
-    /// Interaction logic for SummeryView.xaml
+    /// Interaction logic for SummaryView.xaml
     /// </summary>
-    public partial class SummeryView : UserControl, IGUIView
+    public partial class SummaryView : UserControl, IGUIView
     {
-        public SummeryView()
+        public SummaryView()
         {
             InitializeComponent();
             // Reset writes to the labels, so it must run after InitializeComponent has created
