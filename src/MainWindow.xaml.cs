@@ -598,13 +598,13 @@ namespace Modbus2MBusConfig
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             // The conflict summary is only informative; saving goes ahead whatever it reports.
-            InformaitonAboutConflicts();
+            InformationAboutConflicts();
             SaveProject();
         }
 
         private void btnSaveAs_Click(object sender, RoutedEventArgs e)
         {
-            InformaitonAboutConflicts();
+            InformationAboutConflicts();
             SaveProjectAs();
         }
 
@@ -696,7 +696,7 @@ namespace Modbus2MBusConfig
         /// The loaded node goes under the selected node, which EnableProjectMenuButtons only allows
         /// when it can hold the loaded kind.
         /// </summary>
-        private void menuLoadNodeIndivually_Click(object sender, RoutedEventArgs e)
+        private void menuLoadNodeIndividually_Click(object sender, RoutedEventArgs e)
         {
             System.Windows.Forms.OpenFileDialog openDialog = new System.Windows.Forms.OpenFileDialog();
             openDialog.Filter = "XML files (*.xml)|*.xml";
@@ -742,7 +742,7 @@ namespace Modbus2MBusConfig
         {
         }
 
-        private void ToolBarAddDevice_Click(object sener, RoutedEventArgs e)
+        private void ToolBarAddDevice_Click(object sender, RoutedEventArgs e)
         {
             // Do not care if project is null, it cannot push this butto if no project is open
 
@@ -750,11 +750,11 @@ namespace Modbus2MBusConfig
             projectHandler.AddNode(channel);
         }
 
-        private void ToolBarAddTelegram_Click(object sener, RoutedEventArgs e)
+        private void ToolBarAddTelegram_Click(object sender, RoutedEventArgs e)
         {
         }
 
-        private void ToolBarAddObject_Click(object sener, RoutedEventArgs e)
+        private void ToolBarAddObject_Click(object sender, RoutedEventArgs e)
         {
             // Do not care if project is null, it cannot push this butto if no project is open
 
@@ -953,7 +953,7 @@ namespace Modbus2MBusConfig
             // With a project open, the conflict summary is shown before the save prompt.
             if (projectHandler.Project != null)
             {
-                InformaitonAboutConflicts();
+                InformationAboutConflicts();
                 if (!projectHandler.Project.Saved)
                 {
                     if (SaveOpenedProject() == MessageBoxResult.Cancel)
@@ -998,7 +998,7 @@ namespace Modbus2MBusConfig
         /// <summary>
         /// Display a window with amount of warnings and errors within the project
         /// </summary>
-        private void InformaitonAboutConflicts()
+        private void InformationAboutConflicts()
         {
             if(projectHandler.Project == null)
             {
