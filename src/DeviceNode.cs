@@ -96,7 +96,7 @@ namespace Modbus2MBusConfig
             int[] array = new int[65540];
             foreach (BranchNode telegramNode in Branches)
             {
-                foreach (ObjectNode knode in (telegramNode as TelegramNode).Branches)
+                foreach (ObjectNode knode in telegramNode.Branches)
                 {
                     ObjectProperties properties = knode.Properties as ObjectProperties;
                     // Each type marks the registers it spans: one for 16-bit types, two for 32-bit

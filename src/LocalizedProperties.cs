@@ -35,42 +35,42 @@ namespace Modbus2MBusConfig
         #region GetClassName
         public string GetClassName()
         {
-            return TypeDescriptor.GetClassName((object)this, true);
+            return TypeDescriptor.GetClassName(this, true);
         }
         #endregion //GetClassName
 
         #region GetComponentName
         public string GetComponentName()
         {
-            return TypeDescriptor.GetComponentName((object)this, true);
+            return TypeDescriptor.GetComponentName(this, true);
         }
         #endregion //GetComponentName
 
         #region GetConverter
         public TypeConverter GetConverter()
         {
-            return TypeDescriptor.GetConverter((object)this, true);
+            return TypeDescriptor.GetConverter(this, true);
         }
         #endregion //GetConverter
 
         #region GetDefaultEvent
         public EventDescriptor GetDefaultEvent()
         {
-            return TypeDescriptor.GetDefaultEvent((object)this, true);
+            return TypeDescriptor.GetDefaultEvent(this, true);
         }
         #endregion //GetDefaultEvent
 
         #region GetDefaultProperty
         public PropertyDescriptor GetDefaultProperty()
         {
-            return TypeDescriptor.GetDefaultProperty((object)this, true);
+            return TypeDescriptor.GetDefaultProperty(this, true);
         }
         #endregion //GetDefaultProperty
 
         #region GetEditor
         public object GetEditor(Type editorBaseType)
         {
-            return TypeDescriptor.GetEditor((object)this, editorBaseType, true);
+            return TypeDescriptor.GetEditor(this, editorBaseType, true);
         }
         #endregion //GetEditor
 
@@ -78,14 +78,14 @@ namespace Modbus2MBusConfig
 
         public EventDescriptorCollection GetEvents(Attribute[] attributes)
         {
-            return TypeDescriptor.GetEvents((object)this, attributes, true);
+            return TypeDescriptor.GetEvents(this, attributes, true);
         }
         #endregion //GetEvents - 1
 
         #region GetEvents - 2
         public EventDescriptorCollection GetEvents()
         {
-            return TypeDescriptor.GetEvents((object)this, true);
+            return TypeDescriptor.GetEvents(this, true);
         }
         #endregion //GetEvents - 2
 

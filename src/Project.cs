@@ -163,7 +163,7 @@ namespace Modbus2MBusConfig
                 DeviceNode dNode = parent as DeviceNode;
                 // A device cannot hold objects directly, so the pasted object is built and added
                 // under the device's telegram node.
-                ObjectNode oNode = new ObjectNode(this.copiedXml, (BaseNode)dNode.TelegramNode);
+                ObjectNode oNode = new ObjectNode(this.copiedXml, dNode.TelegramNode);
                 ObjectProperties oProps = oNode.Properties as ObjectProperties;
                 oProps.Name = oProps.AutomaticGenerateName();
 

@@ -204,10 +204,9 @@ namespace Modbus2MBusConfig
                 // as itself, and non-branch nodes only update the buttons.
                 BranchNode branchNode = (node is TelegramNode) ? (node.Parent as BranchNode) : (node as BranchNode);
 
-                BranchNode selectedItem = branchNode as BranchNode;
-                DisplayProperties(selectedItem.Properties);
-                DisplayListView(selectedItem);
-                DisplayBasicProperties(selectedItem);
+                DisplayProperties(branchNode.Properties);
+                DisplayListView(branchNode);
+                DisplayBasicProperties(branchNode);
             }
         }
 
@@ -674,7 +673,7 @@ namespace Modbus2MBusConfig
             }
             else if (branch is TelegramNode)
             {
-                tNode = branch as BranchNode;
+                tNode = branch;
                 list = listViewDevice;
             }
             else if (branch is ObjectNode)
@@ -1020,7 +1019,7 @@ namespace Modbus2MBusConfig
             // reorder object ids
             for (int c = 0; c < telegram.Branches.Count; c++)
             {
-                ((telegram.Branches[c] as ObjectNode).Properties as ObjectProperties).ObjectId = (byte)(c + 1);
+                (telegram.Branches[c].Properties as ObjectProperties).ObjectId = (byte)(c + 1);
             }
         }
 

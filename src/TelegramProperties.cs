@@ -54,8 +54,8 @@ namespace Modbus2MBusConfig
             int length = 0;
             foreach (BranchNode obj in telegram.Branches)
             {
-                ObjectProperties objProp = ((obj as ObjectNode).Properties as ObjectProperties);
-                length += (objProp as ObjectProperties).Length;
+                ObjectProperties objProp = obj.Properties as ObjectProperties;
+                length += objProp.Length;
             }
             this.length = length + 21;
         }
