@@ -128,7 +128,6 @@ namespace Modbus2MBusConfig
             // makes a lookup return null and a later call throw.
             var prop = TypeDescriptor.GetProperties(this.GetType())[propertyName];
             Attribute attribute = prop.Attributes[typeof(T)];
-            var fi = attribute.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
             var theValue = attribute.GetType().GetField(attributeText, BindingFlags.Instance | BindingFlags.NonPublic);     
             theValue.SetValue(attribute, value);       
         }

@@ -40,10 +40,7 @@ namespace Modbus2MBusConfig
             // first.
             foreach (PropertyInfo p in properties.GetType().GetProperties())
             {
-                string name = p.Name;
-                object value = p.GetValue(properties, null);
-                XAttribute attribute = new XAttribute(name, value ?? "");
-                attributes.Add(attribute);
+                attributes.Add(new XAttribute(p.Name, p.GetValue(properties, null) ?? ""));
             }
             return attributes.ToArray();
         }

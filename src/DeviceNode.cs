@@ -9,7 +9,6 @@
 using Modbus2MBusConfig.Misc;
 using Piigab.Wpf.Localization;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
@@ -38,8 +37,7 @@ namespace Modbus2MBusConfig
         public DeviceNode(XElement xml, BaseNode parent, ConfigurationParameters parameters)
             : base(ResourceLanguageHandler.getValue(2001), new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/Modbus2MBusConfig;component/Images/Device.png")), parent)
         {
-            DeviceProperties properties = new DeviceProperties(xml, this, parameters);
-            Properties = properties;
+            Properties = new DeviceProperties(xml, this, parameters);
             telegramNode = new TelegramNode(xml, this);
             Branches.Add(telegramNode);
         }
@@ -51,15 +49,13 @@ namespace Modbus2MBusConfig
         public override XElement Save()
         {
             XElement xml = new XElement("Device");
-            IEnumerable attributes = Properties.FetchProperties();
-            xml.Add(attributes);
+            xml.Add(Properties.FetchProperties());
             foreach (ObjectNode telegram in telegramNode.Branches)
             {
                 // Stamped just before each save, so every saved object carries the device's
                 // current id.
                 telegram.DeviceID = DeviceID;
-                XElement data = telegram.Save();
-                xml.Add(data);
+                xml.Add(telegram.Save());
             }
             return xml;
         }
@@ -137,14 +133,12 @@ namespace Modbus2MBusConfig
                     // UINT32 gets none.
                     if (array[properties.RegisterRead] > 1)
                     {
-                        InvalidProperty invalidproperty = new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608));
-                        list.Add(invalidproperty);
+                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     }
 
                     if (array[properties.RegisterRead + 1] > 1)
                     {
-                        InvalidProperty invalidproperty = new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608));
-                        list.Add(invalidproperty);
+                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     }
 
                     // The last spanned register may not pass 65535 under JBus or 65536 under
@@ -166,13 +160,11 @@ namespace Modbus2MBusConfig
                         {
                             // Running past the end is an error, unlike the overlap above, which is
                             // only a warning.
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2606));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2606)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65536)
                         {
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2612));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2612)));
                         }
                     }
                     else if (isInt48)
@@ -180,13 +172,11 @@ namespace Modbus2MBusConfig
                         // Check limits
                         if (protocol == Protocol.JBus && properties.RegisterRead >= 65534)
                         {
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2613));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2613)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65535)
                         {
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2614));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2614)));
                         }
                     }
                     else if (isInt64)
@@ -194,13 +184,11 @@ namespace Modbus2MBusConfig
                         // Check limits
                         if (protocol == Protocol.JBus && properties.RegisterRead >= 65533)
                         {
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2615));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2615)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65534)
                         {
-                            InvalidProperty invalidproperty = new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2616));
-                            list.Add(invalidproperty);
+                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2616)));
                         }
                     }
                 }

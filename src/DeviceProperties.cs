@@ -373,10 +373,8 @@ namespace Modbus2MBusConfig
         /// </summary>
         private void UpdateSecondaryAddress()
         {
-            string identifier = idNumber;
-            string ver = version.ToString("X2");
             HexStringPair pair = (HexStringPair)medium;
-            secondaryAddress = String.Format("{0}.{1}.{2}.{3}", identifier, "4129", ver, pair.Hex);
+            secondaryAddress = String.Format("{0}.{1}.{2}.{3}", idNumber, "4129", version.ToString("X2"), pair.Hex);
         }
 
         #region Getters & setters for each one of the Device's XML tag ...

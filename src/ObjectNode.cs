@@ -56,8 +56,7 @@ namespace Modbus2MBusConfig
         public override XElement Save()
         {
             XElement xml = new XElement("Object");
-            var fetch = Properties.FetchProperties();
-            xml.Add(fetch);
+            xml.Add(Properties.FetchProperties());
             return xml;
         }
 
@@ -70,7 +69,7 @@ namespace Modbus2MBusConfig
             // and the results of both checks are joined into one array.
             invalid.AddRange(Functions.CheckRegisterOutsideBoundaries(this, props.Protocol, "RegisterRead"));
             invalid.AddRange(Functions.CheckRegisterOutsideBoundaries(this, props.Protocol, "RegisterWrite"));
-            return invalid.ToArray(); ;
+            return invalid.ToArray();
         }
 
 

@@ -132,7 +132,7 @@ namespace Modbus2MBusConfig
             this.deviceId = FetchDeviceID();
             // The generated name uses the owner's current header and sibling count, and assigning
             // it also renames the owner.
-            Name = Name = AutomaticGenerateName();
+            Name = AutomaticGenerateName();
             this.telegramNr = 1;
             DefaultVIB();
             this.subUnit = 0;
@@ -156,7 +156,6 @@ namespace Modbus2MBusConfig
             try
             {
                 XAttribute vib = XML.Attribute("Vib");
-                string[] split = vib.Value.Split(' ');
                 // "FB05" selects the FB kind and, with the prefix stripped, index 5 in VifFBs,
                 // while "1A" with no prefix is index 26 in VIFs. The prefix is removed from the
                 // attribute in the loaded element itself.
@@ -184,7 +183,6 @@ namespace Modbus2MBusConfig
             {
                 // A missing Vib attribute throws at vib.Value and leaves the defaults set by
                 // DefaultVIB.
-                ;
             }
         }
         private HexStringPair LookUpVIB(XAttribute vib, Object[] array, HexStringPair defaultValue)
@@ -248,7 +246,6 @@ namespace Modbus2MBusConfig
         public override System.Collections.IEnumerable FetchProperties()
         {
             List<XAttribute> xml = new List<XAttribute>();
-            string value = "";
             xml.Add(new XAttribute("ObjectId", this.objectId));
             // DeviceId is written as uppercase hex of at least two digits, so 10 becomes "0A" and
             // 300 becomes "12C".
@@ -263,14 +260,11 @@ namespace Modbus2MBusConfig
             xml.Add(new XAttribute("Storage", this.storage));
             // Function and MBusDT are written as two-digit hex of the enum value, the form
             // InitHexToEnumProperty reads back.
-            value = ((int)this.function).ToString("X2");
-            xml.Add(new XAttribute("Function", value));
-            value = ((int)this.mbusDT).ToString("X2");
-            xml.Add(new XAttribute("MBusDT", value));
+            xml.Add(new XAttribute("Function", ((int)this.function).ToString("X2")));
+            xml.Add(new XAttribute("MBusDT", ((int)this.mbusDT).ToString("X2")));
             // The stored display text is converted back to a HexStringPair so that only its hex
             // part is saved, the part LoadModbusFunction matches on load.
-            value = ((HexStringPair)this.modbusFunction).Hex;
-            xml.Add(new XAttribute("ModbusFunction", value));
+            xml.Add(new XAttribute("ModbusFunction", ((HexStringPair)this.modbusFunction).Hex));
             xml.Add(new XAttribute("RegisterRead", this.registerRead));
             xml.Add(new XAttribute("RegisterWrite", this.registerWrite));
             // Written as the enum member name, which InitStringToEnumProperty parses on load.

@@ -9,7 +9,6 @@
 using System.Xml.Linq;
 using System.Linq;
 using System.IO;
-using NodeDict = System.Collections.Generic.List<Modbus2MBusConfig.BranchNode>;
 
 namespace Modbus2MBusConfig
 {
@@ -108,8 +107,7 @@ namespace Modbus2MBusConfig
         {
             if (node is BranchNode)
             {
-                BranchNode bNode = node as BranchNode;
-                this.copiedXml = bNode.Save();
+                this.copiedXml = node.Save();
             }
 
             // copiedNode is stored for any node type, but Paste needs copiedXml, which only branch

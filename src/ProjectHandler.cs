@@ -333,9 +333,6 @@ namespace Modbus2MBusConfig
             {
                 AddBranchNode(node as BranchNode);
             }
-            else
-            {
-            }
             propertiesView.Reload();
         }
 
@@ -807,7 +804,6 @@ namespace Modbus2MBusConfig
             // telegram gets a new Parent, yet its original telegram still has to be renumbered and
             // its list refreshed; the telegram it now sits in is renumbered as well.
             BranchNode sourceParent = source.Parent as BranchNode;
-            var targetParent = target.Parent;
 
             // Channels and telegrams never move. Devices only reorder among the devices of their
             // own channel, while objects either reorder within a telegram or move into another
@@ -895,8 +891,6 @@ namespace Modbus2MBusConfig
             // object appended at the end of their telegram. An object target appends it to the
             // target's telegram and then moves it to the target's index, just before the target. A
             // channel target leaves the object where it is.
-            var sourceParent = source.Parent;
-
             if (target is ChannelNode)
             {
 
@@ -1176,9 +1170,7 @@ namespace Modbus2MBusConfig
             XDocument doc = new XDocument();
             doc.Declaration = new XDeclaration("1.0", "utf-8", "");
             doc.Add(new XComment("Comments"));
-            XElement element = node.Save();
-
-            doc.Add(element);
+            doc.Add(node.Save());
             doc.Save(filePath.FullName);
         }
 

@@ -90,7 +90,6 @@ namespace Modbus2MBusConfig
     public override InvalidProperty[] InvalidProperties()
     {
       List<InvalidProperty> invalidProperties = new List<InvalidProperty>();
-      DeviceProperties deviceProperties = (Parent as DeviceNode).Properties as DeviceProperties;
 
       InvalidLength(ref invalidProperties);
       // Duplicate RegisterRead values are collected by Functions.CheckForDuplication for this
@@ -107,8 +106,7 @@ namespace Modbus2MBusConfig
       // Only a length above 261 is recorded as an error on the Length property.
       if (properties.Length > 261)
       {
-        InvalidProperty invalidProperty = new ErroredProperty(properties, "Length", ResourceLanguageHandler.getValue(2607));
-        invalidProperties.Add(invalidProperty);
+        invalidProperties.Add(new ErroredProperty(properties, "Length", ResourceLanguageHandler.getValue(2607)));
       }
     }
   }
