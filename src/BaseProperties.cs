@@ -61,7 +61,7 @@ namespace Modbus2MBusConfig
             }
 
         }
-        protected T InitHexProperty<T>(string name, T defualtValue)
+        protected T InitHexProperty<T>(string name, T defaultValue)
         {
             XAttribute att = xml.Attribute(name);
             try
@@ -71,7 +71,7 @@ namespace Modbus2MBusConfig
             }
             catch
             {
-                return defualtValue;
+                return defaultValue;
             }
         }
         protected T InitHexToEnumProperty<T>(string name, T defaultValue)
@@ -128,8 +128,8 @@ namespace Modbus2MBusConfig
             // makes a lookup return null and a later call throw.
             var prop = TypeDescriptor.GetProperties(this.GetType())[propertyName];
             Attribute attribute = prop.Attributes[typeof(T)];
-            var theValue = attribute.GetType().GetField(attributeText, BindingFlags.Instance | BindingFlags.NonPublic);     
-            theValue.SetValue(attribute, value);       
+            var field = attribute.GetType().GetField(attributeText, BindingFlags.Instance | BindingFlags.NonPublic);     
+            field.SetValue(attribute, value);       
         }
         public virtual string AutomaticGenerateName()
         {

@@ -149,7 +149,7 @@ namespace Modbus2MBusConfig
         #endregion //Constructors
 
         #region Methods
-        public void Save(string lastLanguage, Size appliationSize)
+        public void Save(string lastLanguage, Size applicationSize)
         {
 
             XDocument doc = new XDocument();
@@ -158,8 +158,8 @@ namespace Modbus2MBusConfig
 
             // Convert.ToInt32 rounds a double to the nearest integer, with halves going to the
             // even one: 1500.5 becomes 1500 and 1501.5 becomes 1502.
-            int width = Convert.ToInt32(appliationSize.Width);
-            int height = Convert.ToInt32(appliationSize.Height);
+            int width = Convert.ToInt32(applicationSize.Width);
+            int height = Convert.ToInt32(applicationSize.Height);
 
             XElement confXml = new XElement("Configuration");
             confXml.Add(new XAttribute("LastLanguage", lastLanguage));

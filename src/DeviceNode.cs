@@ -50,12 +50,12 @@ namespace Modbus2MBusConfig
         {
             XElement xml = new XElement("Device");
             xml.Add(Properties.FetchProperties());
-            foreach (ObjectNode telegram in telegramNode.Branches)
+            foreach (ObjectNode objectNode in telegramNode.Branches)
             {
                 // Stamped just before each save, so every saved object carries the device's
                 // current id.
-                telegram.DeviceID = DeviceID;
-                xml.Add(telegram.Save());
+                objectNode.DeviceID = DeviceID;
+                xml.Add(objectNode.Save());
             }
             return xml;
         }
@@ -92,9 +92,9 @@ namespace Modbus2MBusConfig
             int[] array = new int[65540];
             foreach (BranchNode telegramNode in Branches)
             {
-                foreach (ObjectNode knode in telegramNode.Branches)
+                foreach (ObjectNode objectNode in telegramNode.Branches)
                 {
-                    ObjectProperties properties = knode.Properties as ObjectProperties;
+                    ObjectProperties properties = objectNode.Properties as ObjectProperties;
                     // Each type marks the registers it spans: one for 16-bit types, two for 32-bit
                     // and float, three for 48-bit and four for 64-bit. Types not listed mark none.
                     switch (properties.ModbusDT)
@@ -133,12 +133,12 @@ namespace Modbus2MBusConfig
                     // UINT32 gets none.
                     if (array[properties.RegisterRead] > 1)
                     {
-                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
+                        list.Add(new WarnedProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     }
 
                     if (array[properties.RegisterRead + 1] > 1)
                     {
-                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
+                        list.Add(new WarnedProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     }
 
                     // The last spanned register may not pass 65535 under JBus or 65536 under
@@ -150,9 +150,9 @@ namespace Modbus2MBusConfig
                     bool isInt64 = (properties.ModbusDT == ModbusDataTypes.INT64 || properties.ModbusDT == ModbusDataTypes.UINT64 || properties.ModbusDT == ModbusDataTypes.MOD64);
                     // A 48- or 64-bit object's further registers are tested like its first two.
                     if ((isInt48 || isInt64) && array[properties.RegisterRead + 2] > 1)
-                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
+                        list.Add(new WarnedProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     if (isInt64 && array[properties.RegisterRead + 3] > 1)
-                        list.Add(new WarnedProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
+                        list.Add(new WarnedProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2608)));
                     if (isInt32)
                     {
                         // Check limits
@@ -160,11 +160,11 @@ namespace Modbus2MBusConfig
                         {
                             // Running past the end is an error, unlike the overlap above, which is
                             // only a warning.
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2606)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2606)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65536)
                         {
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2612)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2612)));
                         }
                     }
                     else if (isInt48)
@@ -172,11 +172,11 @@ namespace Modbus2MBusConfig
                         // Check limits
                         if (protocol == Protocol.JBus && properties.RegisterRead >= 65534)
                         {
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2613)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2613)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65535)
                         {
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2614)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2614)));
                         }
                     }
                     else if (isInt64)
@@ -184,11 +184,11 @@ namespace Modbus2MBusConfig
                         // Check limits
                         if (protocol == Protocol.JBus && properties.RegisterRead >= 65533)
                         {
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2615)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2615)));
                         }
                         if (protocol == Protocol.Modbus && properties.RegisterRead >= 65534)
                         {
-                            list.Add(new ErroredProperty(knode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2616)));
+                            list.Add(new ErroredProperty(objectNode.Properties, "RegisterRead", ResourceLanguageHandler.getValue(2616)));
                         }
                     }
                 }

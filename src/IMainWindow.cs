@@ -17,8 +17,8 @@ namespace Modbus2MBusConfig
         void EnableEditMenuButtons(BaseNode node);
         void EnableProjectMenuButtons(BaseNode node);
         void SetListViewContent(BranchNode node);
-        void SetBasicPropertyViewConent(BranchNode node);
-        void ClearBasicPropertyViewConent();
+        void SetBasicPropertyViewContent(BranchNode node);
+        void ClearBasicPropertyViewContent();
         void DisplayCopiedNode(BaseNode node);
     }
 }

@@ -286,7 +286,7 @@ namespace Modbus2MBusConfig
         /// Swaps the upper middle panel for the selection: an empty control for a channel, the
         /// shared device view for devices and telegrams, and the object view for objects.
         /// </summary>
-        public void SetBasicPropertyViewConent(BranchNode node)
+        public void SetBasicPropertyViewContent(BranchNode node)
         {
             if (node is ChannelNode)
             {
@@ -308,7 +308,7 @@ namespace Modbus2MBusConfig
         /// <summary>
         /// An empty control takes the panel's place, so no node's basic properties stay on screen.
         /// </summary>
-        public void ClearBasicPropertyViewConent()
+        public void ClearBasicPropertyViewContent()
         {
             ccBasicPropertiesView.Content= new ContentControl();
         }

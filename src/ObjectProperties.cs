@@ -245,47 +245,47 @@ namespace Modbus2MBusConfig
 
         public override System.Collections.IEnumerable FetchProperties()
         {
-            List<XAttribute> xml = new List<XAttribute>();
-            xml.Add(new XAttribute("ObjectId", this.objectId));
+            List<XAttribute> attributes = new List<XAttribute>();
+            attributes.Add(new XAttribute("ObjectId", this.objectId));
             // DeviceId is written as uppercase hex of at least two digits, so 10 becomes "0A" and
             // 300 becomes "12C".
-            xml.Add(new XAttribute("DeviceId", this.deviceId.ToString("X2")));
+            attributes.Add(new XAttribute("DeviceId", this.deviceId.ToString("X2")));
             // The name is taken from the owner's header, which the Name setter keeps equal to
             // name.
-            xml.Add(new XAttribute("Name", Owner.Header));
-            xml.Add(new XAttribute("TelegramNr", this.telegramNr));
-            xml.Add(FetchVIB());
-            xml.Add(new XAttribute("SubUnit", this.subUnit));
-            xml.Add(new XAttribute("Tariff", this.tariff));
-            xml.Add(new XAttribute("Storage", this.storage));
+            attributes.Add(new XAttribute("Name", Owner.Header));
+            attributes.Add(new XAttribute("TelegramNr", this.telegramNr));
+            attributes.Add(FetchVIB());
+            attributes.Add(new XAttribute("SubUnit", this.subUnit));
+            attributes.Add(new XAttribute("Tariff", this.tariff));
+            attributes.Add(new XAttribute("Storage", this.storage));
             // Function and MBusDT are written as two-digit hex of the enum value, the form
             // InitHexToEnumProperty reads back.
-            xml.Add(new XAttribute("Function", ((int)this.function).ToString("X2")));
-            xml.Add(new XAttribute("MBusDT", ((int)this.mbusDT).ToString("X2")));
+            attributes.Add(new XAttribute("Function", ((int)this.function).ToString("X2")));
+            attributes.Add(new XAttribute("MBusDT", ((int)this.mbusDT).ToString("X2")));
             // The stored display text is converted back to a HexStringPair so that only its hex
             // part is saved, the part LoadModbusFunction matches on load.
-            xml.Add(new XAttribute("ModbusFunction", ((HexStringPair)this.modbusFunction).Hex));
-            xml.Add(new XAttribute("RegisterRead", this.registerRead));
-            xml.Add(new XAttribute("RegisterWrite", this.registerWrite));
+            attributes.Add(new XAttribute("ModbusFunction", ((HexStringPair)this.modbusFunction).Hex));
+            attributes.Add(new XAttribute("RegisterRead", this.registerRead));
+            attributes.Add(new XAttribute("RegisterWrite", this.registerWrite));
             // Written as the enum member name, which InitStringToEnumProperty parses on load.
-            xml.Add(new XAttribute("ModbusDT", this.modbusDT));
-            xml.Add(new XAttribute("Ratio", this.ratio));
-            xml.Add(new XAttribute("Bias", this.bias));
-            return xml.ToArray();
+            attributes.Add(new XAttribute("ModbusDT", this.modbusDT));
+            attributes.Add(new XAttribute("Ratio", this.ratio));
+            attributes.Add(new XAttribute("Bias", this.bias));
+            return attributes.ToArray();
         }
         private XAttribute FetchVIB()
         {
-            XAttribute vif = new XAttribute("Vib", defaultVIF.Value);
+            XAttribute vib = new XAttribute("Vib", defaultVIF.Value);
             try
             {
                 // The FB and FD kinds put "FB" or "FD" before the code, the prefix LoadVIB strips
                 // off again, so FB code "05" is saved as "FB05".
                 if (this.vibSelection == VIB.VIF)
-                    vif.Value = ((HexStringPair)VIF).Hex;
+                    vib.Value = ((HexStringPair)VIF).Hex;
                 else if (this.vibSelection == VIB.VIF_FB)
-                    vif.Value = string.Format("{0}{1}", "FB", ((HexStringPair)VIF).Hex);
+                    vib.Value = string.Format("{0}{1}", "FB", ((HexStringPair)VIF).Hex);
                 else if (this.vibSelection == VIB.VIF_FD)
-                    vif.Value = string.Format("{0}{1}", "FD", ((HexStringPair)VIF).Hex);
+                    vib.Value = string.Format("{0}{1}", "FD", ((HexStringPair)VIF).Hex);
             }
             catch (Exception ex)
             {
@@ -294,7 +294,7 @@ namespace Modbus2MBusConfig
                 throw new Exception("Invalid value of " + this.vibSelection.ToString(), ex);
             }
 
-            return vif;
+            return vib;
         }
 
         private void CalculateObjectLength()

@@ -96,8 +96,8 @@ namespace Modbus2MBusConfig
                 parent.Branches.Add(new ObjectNode(parent));
             else if (parent is ObjectNode)
             {
-                BranchNode objectNode = parent.Parent as BranchNode;
-                objectNode.Branches.Add(new ObjectNode(objectNode));
+                BranchNode telegramNode = parent.Parent as BranchNode;
+                telegramNode.Branches.Add(new ObjectNode(telegramNode));
             }
         }
         #endregion

@@ -291,7 +291,7 @@ namespace Modbus2MBusConfig
         {
             // Channels have no basic-property panel to fill. Devices and telegrams both fill the
             // device panel with the device, and any other non-null branch (objects) fills the
-            // object panel. SetBasicPropertyViewConent still receives the original node, including
+            // object panel. SetBasicPropertyViewContent still receives the original node, including
             // a channel or null.
             if (!(node is ChannelNode))
             {
@@ -309,7 +309,7 @@ namespace Modbus2MBusConfig
                     basicPropertyViewObject.Update(node);
                 }
             }
-            mainWindow.SetBasicPropertyViewConent(node);
+            mainWindow.SetBasicPropertyViewContent(node);
         }
 
         /// <summary>
@@ -763,7 +763,7 @@ namespace Modbus2MBusConfig
             ReAssignListView(list, parent);
             summaryView.Update(project.Root);
             propertiesView.Reset();
-            mainWindow.ClearBasicPropertyViewConent();
+            mainWindow.ClearBasicPropertyViewContent();
             mainWindow.NotifyProjectUnsaved();
             project.Saved = false;
             NodeRemoved(node);
@@ -1190,8 +1190,8 @@ namespace Modbus2MBusConfig
             }
             else if (parent is DeviceNode && doc.Element("Telegram") != null)
             {
-                BranchNode newDeviceNode = new TelegramNode(doc.Element("Telegram"), parent);
-                AddNode(parent as BranchNode, newDeviceNode);
+                BranchNode newTelegramNode = new TelegramNode(doc.Element("Telegram"), parent);
+                AddNode(parent as BranchNode, newTelegramNode);
             }
             else if (parent is DeviceNode && doc.Element("Object") != null)
             {

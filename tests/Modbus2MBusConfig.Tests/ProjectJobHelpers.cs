@@ -54,8 +54,8 @@ namespace Modbus2MBusConfig.Tests
         public void EnableEditMenuButtons(BaseNode node) { }
         public void EnableProjectMenuButtons(BaseNode node) { }
         public void SetListViewContent(BranchNode node) { }
-        public void SetBasicPropertyViewConent(BranchNode node) { }
-        public void ClearBasicPropertyViewConent() { }
+        public void SetBasicPropertyViewContent(BranchNode node) { }
+        public void ClearBasicPropertyViewContent() { }
         public void DisplayCopiedNode(BaseNode node) { }
     }
 
