@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Diagnostics;
 using System.Reflection;
 
@@ -12,7 +11,7 @@ namespace Modbus2MBusConfig
     /// <summary>
     /// Interaction logic for About.xaml
     /// </summary>
-    public partial class About : Window, IComponentConnector
+    public partial class About : Window
     {
         #region Constructor
         /// <summary>

@@ -13,14 +13,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace Modbus2MBusConfig
 {
     /// <summary>
     /// Interaction logic for ListViewChannel.xaml
     /// </summary>
-    public partial class ListViewChannel : UserControl, IGUIView, IComponentConnector
+    public partial class ListViewChannel : UserControl, IGUIView
     {
         /// <summary>
         /// Gateway to the model that is shared with the other views; every edit and selection
